@@ -30,7 +30,7 @@ namespace DotNetIntegrationKit_Core
                 AppConfiguration objAppConfiguratio = new AppConfiguration();
                 ErrorFile = objAppConfiguratio._ErrorFile;
                 LogFilePath = objAppConfiguratio._LogFilePath;
-                TPSLService = objAppConfiguratio._TPSLService;
+                TPSLService = objAppConfiguratio._DALVORIOService;
                 IsFixedPath = objAppConfiguratio._IsFixedPath;
                 IsCustomLog = objAppConfiguratio._IsCustomLog;
 

@@ -135,7 +135,7 @@ namespace DotNetIntegrationKit_Core
         }
         private string _StrDALVORIOTxnID;
 
-        public string StrDALVORIOTxnID
+        public string StrTPSLTxnID
         {
             get { return _StrDALVORIOTxnID; }
             set { _StrDALVORIOTxnID = value; }
