@@ -2739,7 +2739,7 @@ namespace DotNetIntegrationKit_Core
                 if (strProxyAuthReq != null && strProxyAuthReq.ToUpper() == "Y")
                 {//proxy authentication
                     WebRequest request = WebRequest.Create(TPSLService);
-                    WebProxy proxy = WebProxy.GetDefaultProxy();
+                    WebProxy proxy = new WebProxy();
                     //get proxy address
                     strProxyAddress = this.strProxyAddress;
                     WriteLogToFile(LogFilePath + DateTime.Now.Date.ToString("dd-MM-yyyy") + ".txt", "Proxy Authentication required block", objTransactionRequestBean.StrRequestType, objTransactionRequestBean.StrMerchantCode, objTransactionRequestBean.txnDate, objTransactionRequestBean.StrMerchantTxnRefNumber, objTransactionRequestBean.StrTPSLTxnID, "ProxyAddress:" + strProxyAddress);
