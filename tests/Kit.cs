@@ -64,9 +64,7 @@ namespace DotNetIntegrationKit_Core.Tests
 
         public static string Encrypt(string text)
         {
-            using Aes aes = Aes.Create();
-            aes.Key = Encoding.UTF8.GetBytes(Key);
-            return Convert.ToBase64String(aes.EncryptCbc(Encoding.UTF8.GetBytes(text), Encoding.UTF8.GetBytes(Iv)));
+            return TPSLAESSecurity.AESEncrypt(text, Iv, Key);
         }
 
         public static string DecryptHex(string hex)
