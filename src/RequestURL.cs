@@ -1263,14 +1263,14 @@ namespace DotNetIntegrationKit_Core
                                 return StrReturnValid = "ERROR033";
                             }
                         }
-                        else if ((RequestType == "TNR") || (RequestType == "TCI") || (RequestType == "TRC") || (RequestType == "TCC") || (RequestType == "TIC") || (RequestType != "TRS"))
+                        else if ((RequestType == "TNR") || (RequestType == "TCI") || (RequestType == "TRC") || (RequestType == "TCC") || (RequestType == "TIC") || (RequestType == "TRS"))
                         {
                             if (((UniqueCustomerId == "") || (UniqueCustomerId == null)) || (UniqueCustomerId.ToUpper() == "NA"))
                             {
                                 return StrReturnValid = "ERROR075";
                             }
                         }
-                        else if ((RequestType == "TCI") || (RequestType == "TCC") || (RequestType == "TIC"))
+                        if ((RequestType == "TCI") || (RequestType == "TCC"))
                         {
                             //cardid validation
                             if (((CardId == "") || (CardId == null)) || (CardId == "NA"))

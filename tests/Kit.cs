@@ -28,15 +28,15 @@ namespace DotNetIntegrationKit_Core.Tests
                 "FIRST_10.00_0.0", date ?? Today, "a@b.example", "9876543210", "", "Asha", keyFile);
         }
 
-        public static string T20(RequestURL kit, string type = "T", string accountNo = "12345", string key = Key, string iv = Iv, string txnRef = "ORD1", string tpslTxnId = "NA")
+        public static string T20(RequestURL kit, string type = "T", string accountNo = "12345", string key = Key, string iv = Iv, string txnRef = "ORD1", string tpslTxnId = "NA", string cardId = "55")
         {
             return kit.SendRequest(type, "L1234", txnRef, "itc1", "10.00", "INR", "CUST9", "https://shop.example/back", "", tpslTxnId,
-                "FIRST_10.00_0.0", Today, "a@b.example", "9876543210", "", "Asha", "55", accountNo, key, iv);
+                "FIRST_10.00_0.0", Today, "a@b.example", "9876543210", "", "Asha", cardId, accountNo, key, iv);
         }
 
-        public static string Card25(RequestURL kit, string cardNumber = "4111111111111111")
+        public static string Card25(RequestURL kit, string cardNumber = "4111111111111111", string customerId = "CUST9")
         {
-            return kit.SendRequest("TWC", "L1234", "ORD1", "itc1", "10.00", "INR", "CUST9", "https://shop.example/back", "", "NA",
+            return kit.SendRequest("TWC", "L1234", "ORD1", "itc1", "10.00", "INR", customerId, "https://shop.example/back", "", "NA",
                 "FIRST_10.00_0.0", Today, "a@b.example", "9876543210", "", "Asha", "Asha Rao", cardNumber, "12", "2030", "123", "NA", "NA", Key, Iv);
         }
 

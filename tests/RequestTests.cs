@@ -68,6 +68,7 @@ namespace DotNetIntegrationKit_Core.Tests
             Assert.Equal("TWC", request["rqst_type"]);
             Assert.Equal("card_Hname=Asha Rao|card_no=4111111111111111|exp_mm=12|exp_yy=2030|card_Cvv=123",
                 DecryptHex(DecryptHex(request["card_details"])));
+            Assert.Equal("TWC", ForwardRequest(Card25(new RequestURL(), customerId: "NA"))["rqst_type"]);
         }
 
         [Fact]
@@ -115,6 +116,7 @@ namespace DotNetIntegrationKit_Core.Tests
             Assert.StartsWith("ERROR068 - ", T20(kit, iv: "NA"));
             Assert.StartsWith("ERROR0114 - ", T20(kit, accountNo: "AB12"));
             Assert.StartsWith("ERROR082 - ", Card25(kit, "41111"));
+            Assert.StartsWith("ERROR074 - ", T20(kit, "TCI", cardId: "X42"));
             Assert.StartsWith("ERROR074 - ", kit.SendRequest("TCI", "L1234", "ORD1", "itc1", "10.00", "INR", "CUST9", "https://shop.example/back", "", "NA",
                 "FIRST_10.00_0.0", Today, "a@b.example", "9876543210", "", "Asha", KeyFile, "X42"));
         }
