@@ -2527,6 +2527,7 @@ namespace DotNetIntegrationKit_Core
             bool exists = System.IO.Directory.Exists(LogFilePath);
             if (exists == true)
             {
+                lock (objLock)
                 using (StreamWriter outputFile = new StreamWriter(strPath, true))
                 {
                     outputFile.WriteLine("------------------ Log Start At " + DateTime.Now.ToString() + " ------------------");

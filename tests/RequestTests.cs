@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using Xunit;
 using static DotNetIntegrationKit_Core.Tests.Kit;
 
@@ -153,6 +155,22 @@ namespace DotNetIntegrationKit_Core.Tests
             kit.WriteLogToFile(dir, "rolled", "T", "L1234", Today, "ORD1", "NA", "data");
             Assert.Equal(2048 * 1024, new FileInfo(day + "_0001.txt").Length);
             Assert.Contains("Event :- rolled", File.ReadAllText(day + "_0002.txt"));
+
+            string[] urls = new string[160];
+            using Barrier together = new Barrier(8);
+            Thread[] threads = Enumerable.Range(0, 8).Select(t => new Thread(() =>
+            {
+                for (int i = t; i < urls.Length; i += 8)
+                {
+                    together.SignalAndWait();
+                    urls[i] = kit.SendRequest("TWD", "L1234", "ORD" + i, "itc1", "10.00", "INR", "CUST9", "https://shop.example/back", "", "TX77",
+                        "FIRST_10.00_0.0", Today, "a@b.example", "9876543210", "", "Asha", "", "", "", "", "", "NA", "NA", Key, Iv, "PREAUTH", "CONSUME");
+                }
+            })).ToArray();
+            Array.ForEach(threads, thread => thread.Start());
+            Array.ForEach(threads, thread => thread.Join());
+            Assert.All(urls, url => Assert.StartsWith("https://uat.", url));
+            Assert.Equal(urls.Length, File.ReadAllText(dir + Today + ".txt").Split("SendRequest6").Length - 1);
         }
     }
 }
