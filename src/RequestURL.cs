@@ -164,7 +164,7 @@ namespace DotNetIntegrationKit_Core
                     try
                     {
 
-                        StreamReader objReader = new StreamReader(strFilePath);
+                        using StreamReader objReader = new StreamReader(strFilePath);
 
                         while ((strResult = objReader.ReadLine()) != null)
                         {
@@ -289,7 +289,7 @@ namespace DotNetIntegrationKit_Core
                     strFilePath = ErrorFile;
                     try
                     {
-                        StreamReader objReader = new StreamReader(strFilePath);
+                        using StreamReader objReader = new StreamReader(strFilePath);
 
                         while ((strResult = objReader.ReadLine()) != null)
                         {
@@ -399,7 +399,7 @@ namespace DotNetIntegrationKit_Core
                         try
                         {
 
-                            StreamReader objReader = new StreamReader(strFilePath);
+                            using StreamReader objReader = new StreamReader(strFilePath);
 
                             while ((strResult = objReader.ReadLine()) != null)
                             {
@@ -446,7 +446,7 @@ namespace DotNetIntegrationKit_Core
                     try
                     {
 
-                        StreamReader objReader = new StreamReader(strFilePath);
+                        using StreamReader objReader = new StreamReader(strFilePath);
 
                         while ((strResult = objReader.ReadLine()) != null)
                         {
@@ -587,7 +587,7 @@ namespace DotNetIntegrationKit_Core
                         try
                         {
 
-                            StreamReader objReader = new StreamReader(strFilePath);
+                            using StreamReader objReader = new StreamReader(strFilePath);
 
                             while ((strResult = objReader.ReadLine()) != null)
                             {
@@ -635,7 +635,7 @@ namespace DotNetIntegrationKit_Core
                     try
                     {
 
-                        StreamReader objReader = new StreamReader(strFilePath);
+                        using StreamReader objReader = new StreamReader(strFilePath);
 
                         while ((strResult = objReader.ReadLine()) != null)
                         {
@@ -757,7 +757,7 @@ namespace DotNetIntegrationKit_Core
                     try
                     {
 
-                        StreamReader objReader = new StreamReader(strFilePath);
+                        using StreamReader objReader = new StreamReader(strFilePath);
 
                         while ((strResult = objReader.ReadLine()) != null)
                         {
@@ -901,7 +901,7 @@ namespace DotNetIntegrationKit_Core
                         try
                         {
 
-                            StreamReader objReader = new StreamReader(strFilePath);
+                            using StreamReader objReader = new StreamReader(strFilePath);
 
                             while ((strResult = objReader.ReadLine()) != null)
                             {
@@ -949,7 +949,7 @@ namespace DotNetIntegrationKit_Core
                     try
                     {
 
-                        StreamReader objReader = new StreamReader(strFilePath);
+                        using StreamReader objReader = new StreamReader(strFilePath);
 
                         while ((strResult = objReader.ReadLine()) != null)
                         {
@@ -1726,7 +1726,7 @@ namespace DotNetIntegrationKit_Core
                 string[] strArrPath = objTransactionRequestBean.PropertyPath.Split('.');
                 if (strArrPath.Length > 1)
                 {
-                    StreamReader objReader = new StreamReader(objTransactionRequestBean.PropertyPath);
+                    using StreamReader objReader = new StreamReader(objTransactionRequestBean.PropertyPath);
 
                     while ((strResult = objReader.ReadLine()) != null)
                     {
@@ -1934,14 +1934,14 @@ namespace DotNetIntegrationKit_Core
                     if (objTransactionRequestBean.StrTPSLTxnID != null && objTransactionRequestBean.StrTPSLTxnID != "") piperequest = piperequest + "|tpsl_txn_id=" + objTransactionRequestBean.StrTPSLTxnID;
                     if ((objTransactionRequestBean.StrMobileNumber == string.Empty || objTransactionRequestBean.StrMobileNumber == "") || (objTransactionRequestBean.StrMobileNumber == null) || objTransactionRequestBean.StrMobileNumber == "NA") piperequest = piperequest + "|mob= "; else piperequest = piperequest + "|mob=" + objTransactionRequestBean.StrMobileNumber;
                     piperequest = piperequest + "|TxnType=" + objTransactionRequestBean.strTxnType;
-                    if (objTransactionRequestBean.strTxnType.ToUpper() == "PREAUTH")
+                    if (objTransactionRequestBean.strTxnType?.ToUpper() == "PREAUTH")
                     {
                         piperequest = piperequest + "|TxnSubType=" + objTransactionRequestBean.strTxnsubType;
                     }
                 }
                 if (objTransactionRequestBean.StrRequestType == "TCC")
                 {
-                    if (objTransactionRequestBean.StrCardID == "na")
+                    if (objTransactionRequestBean.StrCardID == "NA")
                     {
                         objTransactionRequestBean.StrCardID = "";
                     }
@@ -2896,7 +2896,7 @@ namespace DotNetIntegrationKit_Core
             }
             catch
             {
-                return null;
+                throw;
             }
             finally
             {
@@ -2940,7 +2940,7 @@ namespace DotNetIntegrationKit_Core
                 string[] strArrPath = PropertyPath.Split('.');
                 if (strArrPath.Length > 1)
                 {
-                    StreamReader objReader = new StreamReader(PropertyPath);
+                    using StreamReader objReader = new StreamReader(PropertyPath);
 
                     while ((strLine = objReader.ReadLine()) != null)
                     {
@@ -3104,7 +3104,7 @@ namespace DotNetIntegrationKit_Core
                 string[] strArrPath = PropertyPath.Split('.');
                 if (strArrPath.Length > 1)
                 {
-                    StreamReader objReader = new StreamReader(PropertyPath);
+                    using StreamReader objReader = new StreamReader(PropertyPath);
 
                     while ((strLine = objReader.ReadLine()) != null)
                     {
