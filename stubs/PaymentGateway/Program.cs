@@ -31,15 +31,18 @@ namespace PaymentGateway
             listener.Start();
             new Thread(() =>
             {
-                try
+                while (true)
                 {
-                    while (true)
+                    HttpListenerContext context;
+                    try
                     {
-                        Serve(listener.GetContext(), port, keys["lskey"], keys["lsIv"]);
+                        context = listener.GetContext();
                     }
-                }
-                catch (Exception) when (!listener.IsListening)
-                {
+                    catch (Exception)
+                    {
+                        return; // Stop() ended the listener; IsListening may not say so yet
+                    }
+                    Serve(context, port, keys["lskey"], keys["lsIv"]);
                 }
             }) { IsBackground = true }.Start();
             return listener;
