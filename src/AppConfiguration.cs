@@ -1,3 +1,5 @@
+using Microsoft.Extensions.Configuration;
+
 namespace DotNetIntegrationKit_Core
 {
     public class AppConfiguration
@@ -13,12 +15,12 @@ namespace DotNetIntegrationKit_Core
 
         public AppConfiguration()
         {
-            var builder = new Microsoft.Extensions.Configuration.ConfigurationBuilder();
+            var builder = new ConfigurationBuilder();
             var settingsPath = System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), "appsettings.json");
             // optional is false, so Build throws if appsettings.json is missing from the current
             // working folder, not the executable's folder; starting the process elsewhere fails
             // here.
-            Microsoft.Extensions.Configuration.JsonConfigurationExtensions.AddJsonFile(builder, settingsPath, false);
+            builder.AddJsonFile(settingsPath, false);
             var configuration = builder.Build();
             // Value is null when a key or the AppSettings section is absent, replacing the
             // string.Empty default.
