@@ -72,7 +72,7 @@ namespace DotNetIntegrationKit_Core
                     string line;
                     char c = '\0';
 
-                    c = Convert.ToChar(strsep);
+                    c = strsep;
                     dtable = CreateDataTable();
                     while ((line = sr.ReadLine()) != null)
                     {
@@ -2983,7 +2983,7 @@ namespace DotNetIntegrationKit_Core
 
                     string[] strHashIdxSplit = enReqPipe.Split('|');
 
-                    string[] strHashValueSplit = strHashIdxSplit[Convert.ToInt16(strHashIdxSplit.Length.ToString()) - 1].ToString().Split('=');// need to consider last value
+                    string[] strHashValueSplit = strHashIdxSplit[strHashIdxSplit.Length - 1].ToString().Split('=');// need to consider last value
 
                     if (strHashValueSplit.Length > 1)
                     {
@@ -3046,7 +3046,7 @@ namespace DotNetIntegrationKit_Core
 
                     string[] strHashIdxSplit = enReqPipe.Split('|');
 
-                    string[] strHashValueSplit = strHashIdxSplit[Convert.ToInt16(strHashIdxSplit.Length.ToString()) - 1].ToString().Split('=');// need to consider last value
+                    string[] strHashValueSplit = strHashIdxSplit[strHashIdxSplit.Length - 1].ToString().Split('=');// need to consider last value
 
                     if (strHashValueSplit.Length > 1)
                     {
