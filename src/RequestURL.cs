@@ -2799,7 +2799,6 @@ namespace DotNetIntegrationKit_Core
                     // Url to service
                     string uriString = TPSLService + "?wsdl";
                     // Url to WSDL for service
-                    string action = "";
 
                     XmlDocument doc = new XmlDocument();
                     doc.LoadXml("<soap:Envelope xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' xmlns:xsd='http://www.w3.org/2001/XMLSchema' xmlns:soap='http://schemas.xmlsoap.org/soap/envelope/'><soap:Body><getTransactionToken xmlns='http://shopping.util.pg.tp.com'><getTransactionTokenRequest>" + encReqMerchantCode + "</getTransactionTokenRequest></getTransactionToken></soap:Body></soap:Envelope>");
@@ -2933,7 +2932,6 @@ namespace DotNetIntegrationKit_Core
                 string hexHashEncRespPG = null;
                 string strHashIndex = null;
 
-                string strPGHashValue = PGResponse;
                 //***
                 bool propertyfileexist = false;
 
@@ -3035,7 +3033,6 @@ namespace DotNetIntegrationKit_Core
                 string hexHashEncRespPG = null;
                 string strHashIndex = null;
 
-                string strPGHashValue = PGResponse;
                 //***
                 bool propertyfileexist = false;
 
@@ -3097,7 +3094,6 @@ namespace DotNetIntegrationKit_Core
 
                 string hexHashEncRespPG = null;
 
-                string strPGHashValue = PGResponse;
                 //***
                 bool propertyfileexist = false;
 
@@ -3161,7 +3157,7 @@ namespace DotNetIntegrationKit_Core
         {
             try
             {
-                string DecryptedStr = TPSLAESSecurity.AESDecrypt(PGresponse, lsIv, lskey);
+                TPSLAESSecurity.AESDecrypt(PGresponse, lsIv, lskey);
                 return true;
             }
             catch (Exception ex)
