@@ -2933,7 +2933,7 @@ namespace DotNetIntegrationKit_Core
                 string strHashIndex = null;
 
                 //***
-                bool propertyfileexist = false;
+                bool canDecrypt = false;
 
                 string[] strArrPath = PropertyPath.Split('.');
                 if (strArrPath.Length > 1)
@@ -2974,8 +2974,8 @@ namespace DotNetIntegrationKit_Core
                 {
                     hexHashEncRespPG = "ERROR Msg: Provide property file path. e.g D:\\DotnetIntegrationKit\\Merchant.property";
                 }
-                propertyfileexist = DecryptPGReponse(PGResponse, LS_IV, LS_KEY);
-                if (propertyfileexist == true)
+                canDecrypt = CanDecryptPGResponse(PGResponse, LS_IV, LS_KEY);
+                if (canDecrypt == true)
                 {
                     enReqPipe = TPSLAESSecurity.AESDecrypt(PGResponse, LS_IV, LS_KEY);
 
@@ -3034,10 +3034,10 @@ namespace DotNetIntegrationKit_Core
                 string strHashIndex = null;
 
                 //***
-                bool propertyfileexist = false;
+                bool canDecrypt = false;
 
-                propertyfileexist = DecryptPGReponse(PGResponse, IsIv, IsKey);
-                if (propertyfileexist == true)
+                canDecrypt = CanDecryptPGResponse(PGResponse, IsIv, IsKey);
+                if (canDecrypt == true)
                 {
                     enReqPipe = TPSLAESSecurity.AESDecrypt(PGResponse, IsIv, IsKey);
 
@@ -3095,7 +3095,7 @@ namespace DotNetIntegrationKit_Core
                 string hexHashEncRespPG = null;
 
                 //***
-                bool propertyfileexist = false;
+                bool canDecrypt = false;
 
                 string[] strArrPath = PropertyPath.Split('.');
                 if (strArrPath.Length > 1)
@@ -3136,8 +3136,8 @@ namespace DotNetIntegrationKit_Core
                 {
                     hexHashEncRespPG = "ERROR Msg: Provide property file path. e.g D:\\DotnetIntegrationKit\\Merchant.property";
                 }
-                propertyfileexist = DecryptPGReponse(PGResponse, LS_IV, LS_KEY);
-                if (propertyfileexist == true)
+                canDecrypt = CanDecryptPGResponse(PGResponse, LS_IV, LS_KEY);
+                if (canDecrypt == true)
                 {
                     return TPSLAESSecurity.AESDecrypt(PGResponse, LS_IV, LS_KEY);
                 }
@@ -3153,7 +3153,7 @@ namespace DotNetIntegrationKit_Core
 
         }//function 
         //---//---//
-        private bool DecryptPGReponse(string PGresponse, string lsIv, string lskey)
+        private bool CanDecryptPGResponse(string PGresponse, string lsIv, string lskey)
         {
             try
             {
