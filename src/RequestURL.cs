@@ -2893,10 +2893,6 @@ namespace DotNetIntegrationKit_Core
                 xmlDS.ReadXml(reader);
                 return xmlDS;
             }
-            catch
-            {
-                throw;
-            }
             finally
             {
                 if (reader != null) reader.Close();
